@@ -23,14 +23,18 @@ static class Host
         UnityCallSDK.IsEnabledBanner60 = false;
     }
 
-    /// <summary>Loads the scene; build makes its objects while it loads. Its scripts wake then.</summary>
+    /// <summary>Builds the scene's objects whenever the game loads it, as the engine would.</summary>
+    public static void OnLoad(string scene, Action build)
+    {
+        SceneManager.sceneLoaded += (s, mode) => { if (s.name == scene) build(); };
+    }
+
+    /// <summary>Loads the scene that build makes; its scripts wake at the end of the frame.</summary>
     public static void Load(string scene, Action build)
     {
-        Action<Scene, LoadSceneMode> handler = (s, mode) => { if (s.name == scene) build(); };
-        SceneManager.sceneLoaded += handler;
+        OnLoad(scene, build);
         SceneManager.LoadScene(scene);
         Engine.Frame();
-        SceneManager.sceneLoaded -= handler;
     }
 
     public static GameObject Make(string name, Transform parent = null, params Type[] components)

@@ -256,13 +256,13 @@ public class RaceTests
         Assert.True(first == null);
         GameObject explosion = GameObject.Find("Explosion(Clone)");
         Assert.Equal(50, explosion.transform.position.z);
-        Engine.Run(1f);
-        Assert.Null(GameObject.Find("Explosion(Clone)"));
 
         if (!race.gm.TriggerAdGold)
         {
             Assert.True(race.gm.TriggerAdGoldCount);
             Assert.Null(GameObject.Find("TreasureBox(Clone)"));
+            Engine.Run(1f);
+            Assert.Null(GameObject.Find("Explosion(Clone)"));
             race.Hit(race.enemies[1]);
             race.Hit(race.enemies[1]);
         }
@@ -271,13 +271,17 @@ public class RaceTests
         GameObject chest = GameObject.Find("TreasureBox(Clone)");
         Assert.NotNull(chest.GetComponent<TriggerBox>());
         Assert.Equal(0.5f, chest.transform.position.y);
+        Engine.Run(7.5f, 0.1f);
+        Assert.Equal(0.01f, Time.timeScale);
+        Engine.Run(1f, 0.1f);
+        Assert.Equal(1, Time.timeScale);
+        Engine.Run(1f);
+        Assert.Null(GameObject.Find("Explosion(Clone)"));
 
         race.Hit(race.enemies[2]);
         race.Hit(race.enemies[2]);
         Engine.Frame();
         Assert.Single(GameObject.FindObjectsOfType<TriggerBox>(true));
-        Engine.Run(9f, 0.1f);
-        Assert.Equal(1, Time.timeScale);
         Assert.Equal(race.sound.explosionSound, race.sound.fxSource.oneShots.Last());
     }
 

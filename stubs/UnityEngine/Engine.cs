@@ -219,7 +219,6 @@ namespace UnityEngine
             if (c.owner.destroyed || !c.owner.gameObject.activeInHierarchy || c.frame >= Time.frameCount) return false;
             if (c.wait is WaitForSeconds) return Time.time >= c.until;
             if (c.wait is WWW w) return w.isDone;
-            if (c.wait is Coroutine inner) return inner.done;
             return true;
         }
 
@@ -244,7 +243,6 @@ namespace UnityEngine
             if (c.wait is WaitForSeconds s) c.until = Time.time + s.seconds;
             // A wait for the end of the frame set after this frame's end resumes at the next one.
             if (c.wait is WaitForEndOfFrame && endOfFrame) c.frame++;
-            if (c.wait is WaitForEndOfFrame && !endOfFrame) c.frame = Time.frameCount;
         }
 
         internal static void QueueDestroy(Object obj, float delay)

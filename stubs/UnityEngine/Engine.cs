@@ -142,6 +142,13 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Wakes the scripts of objects just made, in the order they were made.</summary>
+        static void WakeAll(List<GameObject> made)
+        {
+            foreach (GameObject go in made)
+                foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>().ToArray()) Wake(b);
+        }
+
         internal static void Disable(MonoBehaviour b, bool deactivated)
         {
             if (deactivated) StopCoroutines(b, null);
@@ -288,18 +295,13 @@ namespace UnityEngine
         /// active scene, where it wakes like any new object.</summary>
         internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
         {
-            GameObject source = original is Component oc ? oc.gameObject : (GameObject)original;
+            var source = (GameObject)original;
             var copies = new List<GameObject>();
             GameObject copy = CloneTree(source, null, copies);
             copy.name = source.name + "(Clone)";
             copy.transform.position = position ?? source.transform.position;
             copy.transform.rotation = rotation ?? source.transform.rotation;
-            if (building == null)
-                foreach (GameObject g in copies)
-                    if (!g.destroyed && g.activeInHierarchy)
-                        foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>().ToArray()) Wake(b);
-            if (original is Component)
-                return copy.components[source.components.IndexOf((Component)original)];
+            if (building == null) WakeAll(copies);
             return copy;
         }
 
@@ -352,9 +354,7 @@ namespace UnityEngine
                 Debug.LogError(ex);
             }
             building = null;
-            foreach (GameObject go in built)
-                if (!go.destroyed && go.activeInHierarchy)
-                    foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>().ToArray()) Wake(b);
+            WakeAll(built);
         }
     }
 }

@@ -257,9 +257,10 @@ public class GamePlayUIController : MonoBehaviour
         LevelWonPanel.Find("ButtonHolder/NextLevelButton").gameObject.SetActive(false);
         SceneChangeManager.Instance.FadeShowButton(LevelWonPanel.Find("ButtonHolder/NextLevelButton").gameObject, 0.5f);
 
-        // go is assigned only in MyGameOver, so it must have run earlier in this scene for this
-        // log to reach go.name.
-        Debug.Log(go.name);
+        if (go != null)
+        {
+            Debug.Log(go.name);
+        }
     }
 
 

@@ -291,9 +291,8 @@ public class RaceTests
         Race race = Race.Load("Level_02", enemies: 1);
         U3dPlugin.statusReplies["123"] = "1";
         race.Start();
-        race.Hit(race.enemies[0]);
-        race.Hit(race.enemies[0]);
-        Engine.Run(0.2f);
+        string log = Host.Log(() => { race.Hit(race.enemies[0]); race.Hit(race.enemies[0]); Engine.Run(0.2f); });
+        Assert.DoesNotContain("Exception", log);
 
         Assert.Equal(race.sound.gameWonSound, race.sound.fxSource.oneShots.Last());
         Assert.Equal(new[] { "getGameProgress(first_level_pass,2,1)", "getGameProgress(level_pass,2,1)", "getGameProgress(level_number,3,1)" },

@@ -40,13 +40,13 @@ public class Error : MonoBehaviour
 
 
     /// <summary>
-    /// type is not used here, and Close is never started, so the popup stays open until something
-    /// else hides it.
+    /// type is not used here.
     /// </summary>
     public void ShowError(string info, ErrorType type)
     {
         content.SetActive(true);
         infoText.text = info;
+        StartCoroutine(Close());
     }
 
     private IEnumerator Close()

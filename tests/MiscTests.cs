@@ -59,7 +59,7 @@ public class DecorationTests
     }
 
     [Fact]
-    public void ErrorPopupShowsTheMessage()
+    public void ErrorPopupShowsTheMessageAndClosesAfterThreeSeconds()
     {
         Host.Reset();
         var error = Host.Make<Error>("Error");
@@ -69,6 +69,10 @@ public class DecorationTests
         Error.Instance.ShowError("Not enough coins", Error.ErrorType.NotEnoughCoins);
         Assert.True(error.content.activeSelf);
         Assert.Equal("Not enough coins", error.infoText.text);
+        Engine.Run(2.9f);
+        Assert.True(error.content.activeSelf);
+        Engine.Run(0.2f);
+        Assert.False(error.content.activeSelf);
     }
 }
 

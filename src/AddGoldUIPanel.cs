@@ -91,6 +91,7 @@ public class AddGoldUIPanel : MonoBehaviour
         else
         {
             transform.gameObject.SetActive(false);
+            Time.timeScale = 1;
         }
     }
 
@@ -121,6 +122,7 @@ public class AddGoldUIPanel : MonoBehaviour
         else
         {
             transform.gameObject.SetActive(false);
+            Time.timeScale = 1;
         }
     }
 

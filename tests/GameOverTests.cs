@@ -177,6 +177,11 @@ public class GameOverTests
         Assert.True(race.gold.ExitAdGold.activeSelf && !race.gold.TriggerAdGold.activeSelf);
         race.gold.OnExitAdGoldNoClick();
         Assert.False(race.gold.gameObject.activeSelf);
+        Assert.Equal(1, Time.timeScale);
+        OpenChest(race);
+        race.gold.OnTriggerAdGoldYesClick();
+        Assert.False(race.gold.gameObject.activeSelf);
+        Assert.Equal(1, Time.timeScale);
 
         OpenChest(race);
         U3dPlugin.statusReplies["52"] = "3";

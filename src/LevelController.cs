@@ -95,9 +95,10 @@ public class LevelController : MonoBehaviour
                 var finalLevel = PlayerPrefs.GetInt(GameSettings.LEVEL_NUMBER);
                 if (finalLevel < levelCompleted)
                 {
-                    // Unlike the other branch, this call does not check UnityCallSDK.Instance
-                    // first.
-                    UnityCallSDK.Instance.getGameProgress(IDType.level_number, (levelCompleted + 1).ToString(), "1");
+                    if (UnityCallSDK.Instance)
+                    {
+                        UnityCallSDK.Instance.getGameProgress(IDType.level_number, (levelCompleted + 1).ToString(), "1");
+                    }
                     PlayerPrefs.SetInt(GameSettings.LEVEL_NUMBER, levelCompleted);
                     Debug.LogFormat("所有玩家到达  {0}  关卡人数+1", levelCompleted + 1);
                 }

@@ -51,7 +51,10 @@ public class LevelManager : MonoBehaviour
         {
             // The SDK gets the 1-based number of the level now reached; for example,
             // LevelCompleted 3 reports "4".
-            UnityCallSDK.Instance.getGameProgress(IDType.level_number, (LevelCompleted + 1).ToString(), "1");
+            if (UnityCallSDK.Instance)
+            {
+                UnityCallSDK.Instance.getGameProgress(IDType.level_number, (LevelCompleted + 1).ToString(), "1");
+            }
             // Stored after reporting so that a restart does not send the same level again.
             PlayerPrefs.SetInt(GameSettings.LEVEL_NUMBER, LevelCompleted);
             Debug.LogFormat("所有玩家到达  {0}  关卡人数+1", LevelCompleted + 1);

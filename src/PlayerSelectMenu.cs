@@ -354,7 +354,10 @@ public class PlayerSelectMenu : MonoBehaviour
 			if (!Tool.HaveIndex(L, vehicleIndex))
 			{
 				// 浏览商店的人数+1
-				UnityCallSDK.Instance.getGameProgress(IDType.select_car_people, vehiclename.text.ToString(), "1");
+				if (UnityCallSDK.Instance)
+				{
+					UnityCallSDK.Instance.getGameProgress(IDType.select_car_people, vehiclename.text.ToString(), "1");
+				}
 
 				// 记录玩家的浏览商店人数
 				PlayerPrefs.SetString(GameSettings.SELECT_CAR_PEOPLE, Tool.JointStr(L, vehicleIndex));

@@ -64,6 +64,15 @@ public class LevelSelectTests
         Engine.Frame();
         Engine.Frame();
         Assert.Single(U3dPlugin.calls, c => c.StartsWith("getGameProgress"));
+
+        Object.Destroy(UnityCallSDK.Instance.gameObject);
+        UnityCallSDK.Instance = null;
+        PlayerPrefs.SetInt("levelCompleted", 5);
+        SceneManager.LoadScene("LevelSelect");
+        Engine.Frame();
+        Engine.Frame();
+        Assert.Equal(Enumerable.Range(0, 14).Select(i => i > 5), levels.levelLocks.Select(l => l.activeSelf));
+        Assert.Equal(5, PlayerPrefs.GetInt(GameSettings.LEVEL_NUMBER));
     }
 
     [Fact]

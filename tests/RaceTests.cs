@@ -313,6 +313,17 @@ public class RaceTests
         int fuel = race.gm.currentFuel;
         Engine.Run(61f, 0.5f);
         Assert.Equal(fuel, race.gm.currentFuel);
+
+        race = Race.Load("Level_07", enemies: 1);
+        PlayerPrefs.SetInt("levelCompleted", 5);
+        Object.Destroy(UnityCallSDK.Instance.gameObject);
+        UnityCallSDK.Instance = null;
+        race.Start();
+        race.Hit(race.enemies[0]);
+        race.Hit(race.enemies[0]);
+        Engine.Run(0.2f);
+        Assert.Equal(7, PlayerPrefs.GetInt(GameSettings.LEVEL_NUMBER));
+        Assert.False(race.player.GetComponent<RCC_CarControllerV3>().canControl);
     }
 
     [Fact]

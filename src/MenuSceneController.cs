@@ -172,8 +172,7 @@ public class MenuSceneController : MonoBehaviour
 
 		// Set the panels...
 		mainMenuPanel.gameObject.SetActive(false);
-
-		// The settings panel is left as it was here, unlike the other panel switches.
+		settingsPanel.gameObject.SetActive(false);
 		AboutPanl.gameObject.SetActive(true);
 
 		shopMenu.gameObject.SetActive(false);

@@ -76,7 +76,7 @@ public class MenuTests
         menu.settingsButton.onClick.Invoke();
         Assert.Equal(new[] { false, true, false, false }, Panels());
         menu.UIButton_About();
-        Assert.Equal(new[] { false, true, false, true }, Panels());
+        Assert.Equal(new[] { false, false, false, true }, Panels());
         menu.CloseAboutPanlBtnClick();
         Assert.Equal(new[] { true, false, false, false }, Panels());
         menu.GetCoinsButton();

@@ -373,24 +373,20 @@ public class PlayerSelectMenu : MonoBehaviour
 	/// </summary>
 	private void HaveCarCanBuy()
 	{
+		PlayerPrefs.SetInt("CanBuyCarIndex", -1);
 		for (int i = 0; i < spawnedPlayerVehicles.Count; i++)
 		{
 			//将能够买的汽车的下标记录在ownedCar.index
 			if (!PlayerPrefs.HasKey("OwnedCarIndex" + i.ToString()))
 			{
 				// Each car not yet owned that costs no more than the coins and isn't ad-unlocked
-				// overwrites the index, so the last such car wins; any owned car sets it to -1,
-				// and a later car can still overwrite that.
+				// overwrites the index, so the last such car wins; -1 when there is none.
 				Debug.Log(PlayerPrefs.HasKey("OwnedCarIndexOwnedCarIndex:" + i.ToString()));
 				if (PlayerVehicles.Instance.vehicles[i].price <= PlayerPrefs.GetInt("Coins") &&
 					!PlayerVehicles.Instance.vehicles[i].IsWatch)
 				{
 					PlayerPrefs.SetInt("CanBuyCarIndex", i);
 				}
-			}
-			else
-			{
-				PlayerPrefs.SetInt("CanBuyCarIndex", -1);
 			}
 
 
@@ -542,8 +538,10 @@ public class PlayerSelectMenu : MonoBehaviour
 	/// </summary>
 	public void GetCoinsButton()
 	{
-		// Calls the sound manager without a null check.
-		SoundManager.singleton.PlaySoundFX(SoundManager.singleton.buttonClickSound);
+		if (SoundManager.singleton != null)
+		{
+			SoundManager.singleton.PlaySoundFX(SoundManager.singleton.buttonClickSound);
+		}
 
 		selectVehicleMenu.gameObject.SetActive(false);
 		getCoinsMenu.gameObject.SetActive(true);
@@ -553,7 +551,10 @@ public class PlayerSelectMenu : MonoBehaviour
 	/// </summary>
 	public void ShopBackButton()
 	{
-		SoundManager.singleton.PlaySoundFX(SoundManager.singleton.buttonClickSound);
+		if (SoundManager.singleton != null)
+		{
+			SoundManager.singleton.PlaySoundFX(SoundManager.singleton.buttonClickSound);
+		}
 
 		selectVehicleMenu.gameObject.SetActive(true);
 		getCoinsMenu.gameObject.SetActive(false);

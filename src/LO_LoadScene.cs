@@ -106,6 +106,7 @@ public class LO_LoadScene : MonoBehaviour {
 
 							} else {
 								Debug.LogError ("资源对象PlayerVehicles的" + PlayerVehicles.Instance.vehicles [i].name + "的图片为null，请检查‘Demolition/Resources/PlayerVehicles’");
+								ChangeToSceneLoading (sceneName);
 							}
 
 						}

@@ -33,8 +33,6 @@ public class SceneChangeManager : MonoBehaviour
 
     private void Awake()
     {
-        // Runs before the duplicate check, so a duplicate's GameObject is also kept across loads.
-        DontDestroyOnLoad(gameObject);
         GoToGarageTimes = 2;
         if (Instance != null)
         {
@@ -42,6 +40,7 @@ public class SceneChangeManager : MonoBehaviour
             Destroy(this);
             return;
         }
+        DontDestroyOnLoad(gameObject);
         Instance = this;
     }
 

@@ -94,6 +94,10 @@ public class VehicleCamera : MonoBehaviour
         {
             playerRigid = playerCar.GetComponent<Rigidbody>();
         }
+        if (!playerRigid)
+        {
+            return;
+        }
         // Sideways speed times 2, clamped to plus or minus maximumTilt; for example 5 m/s sideways
         // gives a 10-degree tilt.
         tiltAngle = Mathf.Lerp(tiltAngle, Mathf.Clamp(playerCar.InverseTransformDirection(playerRigid.velocity).x * 2, -maximumTilt, maximumTilt), Time.deltaTime * 5f);

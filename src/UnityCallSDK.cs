@@ -51,7 +51,7 @@ public class UnityCallSDK : MonoBehaviour
     public string return_Act;
 
     Dictionary<string, ShowImage> myEvent = new Dictionary<string, ShowImage>();
-    ImageMessage imageJosn;
+    ImageMessage imageJson;
     private void Awake()
     {
         // A second instance removes itself so Instance always keeps the first one that woke.
@@ -272,18 +272,18 @@ public class UnityCallSDK : MonoBehaviour
    public void GetImageBytes(string getMessage)
     {
         Debug.Log("收到的消息为：" + getMessage);
-        imageJosn = JsonUtility.FromJson<ImageMessage>(getMessage);
+        imageJson = JsonUtility.FromJson<ImageMessage>(getMessage);
         // The id is trimmed so padding from the SDK still matches the key stored by
         // SendGetImageID.
-        string id = imageJosn.id.Trim();
-        Debug.Log("这是新包，收到的长度：" + imageJosn.image.Length);
+        string id = imageJson.id.Trim();
+        Debug.Log("这是新包，收到的长度：" + imageJson.image.Length);
         
         // Decoding runs before the callback lookup, so invalid base64 throws here even when no
         // callback is registered.
-        byte[] bytes=System.Convert.FromBase64String(imageJosn.image);
+        byte[] bytes=System.Convert.FromBase64String(imageJson.image);
         if (myEvent.ContainsKey(id) && myEvent[id] != null)
         {
-            myEvent[id].Invoke(bytes, imageJosn.title.Trim(), imageJosn.message.Trim(), imageJosn.adRPB.Trim());
+            myEvent[id].Invoke(bytes, imageJson.title.Trim(), imageJson.message.Trim(), imageJson.adRPB.Trim());
         }
         else
         {
@@ -546,41 +546,40 @@ public class UnityCallSDK : MonoBehaviour
         /// Maps SDK message codes to case numbers. It is built once, on the first message, and
         /// shared by all instances. Codes not in the map are ignored.
         /// </summary>
-        static Dictionary<string, int> bu;
+        static Dictionary<string, int> caseByMessage;
         public void SDKCallU3D(string s)
         {
             Debug.Log("收到返回信息  "+s);
             if (s != null)
             {
                 int i;
-                if (bu == null)
+                if (caseByMessage == null)
                 {
-                    Dictionary<string, int> dictionary = new Dictionary<string, int>(22);
-                    dictionary.Add("51", 0);
-                    dictionary.Add("52", 1);
-                    dictionary.Add("53", 2);
-                    dictionary.Add("54", 3);
-                    dictionary.Add("55", 4);
-                    dictionary.Add("56", 5);
-                    dictionary.Add("57", 6);
-                    dictionary.Add("105", 7);
-                    dictionary.Add("106", 8);
-                    dictionary.Add("113", 9);
-                    dictionary.Add("115", 10);
-                    dictionary.Add("118", 11);
-                    dictionary.Add("119", 12);
-                    dictionary.Add("120", 13);
-                    dictionary.Add("121", 14);
-                    dictionary.Add("123", 15);
-                    dictionary.Add("150", 16);
-                    dictionary.Add("154", 17);
-                    dictionary.Add("200", 18);
-                    dictionary.Add("201", 19);
-                    dictionary.Add("801", 20);
-                    dictionary.Add("802", 21);
-                    bu=dictionary;
+                    caseByMessage = new Dictionary<string, int>(22);
+                    caseByMessage.Add("51", 0);
+                    caseByMessage.Add("52", 1);
+                    caseByMessage.Add("53", 2);
+                    caseByMessage.Add("54", 3);
+                    caseByMessage.Add("55", 4);
+                    caseByMessage.Add("56", 5);
+                    caseByMessage.Add("57", 6);
+                    caseByMessage.Add("105", 7);
+                    caseByMessage.Add("106", 8);
+                    caseByMessage.Add("113", 9);
+                    caseByMessage.Add("115", 10);
+                    caseByMessage.Add("118", 11);
+                    caseByMessage.Add("119", 12);
+                    caseByMessage.Add("120", 13);
+                    caseByMessage.Add("121", 14);
+                    caseByMessage.Add("123", 15);
+                    caseByMessage.Add("150", 16);
+                    caseByMessage.Add("154", 17);
+                    caseByMessage.Add("200", 18);
+                    caseByMessage.Add("201", 19);
+                    caseByMessage.Add("801", 20);
+                    caseByMessage.Add("802", 21);
                 }
-                if (bu.TryGetValue(s, out i))
+                if (caseByMessage.TryGetValue(s, out i))
                 {
                     switch (i)
                     {
@@ -622,9 +621,7 @@ public class UnityCallSDK : MonoBehaviour
                             break;
                         case 5:
                             //临时增加
-                            string str2 = "OwnedCarIndex" + 2;
-                            int num = 1;
-                            PlayerPrefs.SetString(str2, num.ToString());
+                            PlayerPrefs.SetString("OwnedCarIndex2", "1");
                             PlayerPrefs.SetInt("SelectedVehicleIndex",2);
                             SceneManager.LoadSceneAsync(LoadSceneName);
                             Debug.Log("已在UnityCallSDK中调用56 直接获得米拉利，不可重复 方法");

@@ -52,7 +52,7 @@ public class Enemy : MonoBehaviour {
         GameObject d = Instantiate(deathExplosion);
         d.transform.position = transform.position;
         // The explosion effect is removed after one second.
-        Destroy(d.gameObject, 1f);
+        Destroy(d, 1f);
         Destroy(gameObject);
         // Destroy is deferred to the end of the frame, so the chest below still reads this enemy's
         // position.
@@ -94,7 +94,7 @@ public class Enemy : MonoBehaviour {
                     GameManager.singleton.TriggerAdGold = true;
                     // The chest comes from the Resources prefab "TreasureBox", half a unit below
                     // the enemy with its rotation.
-                    GameObject treasureBox = (GameObject)Instantiate(Resources.Load("TreasureBox"), new Vector3(transform.position.x,
+                    Instantiate(Resources.Load("TreasureBox"), new Vector3(transform.position.x,
                                             transform.position.y - 0.5f,
                                             transform.position.z), transform.rotation);
                     Debug.Log("第一次生产出来");
@@ -111,7 +111,7 @@ public class Enemy : MonoBehaviour {
                 Time.timeScale = 0.01f;
                 GameManager.singleton.IsStop = true;
                 GameManager.singleton.TriggerAdGold = true;
-                GameObject treasureBox = (GameObject)Instantiate(Resources.Load("TreasureBox"), new Vector3(transform.position.x,
+                Instantiate(Resources.Load("TreasureBox"), new Vector3(transform.position.x,
                                             transform.position.y - 0.5f,
                                             transform.position.z), transform.rotation);
                 Debug.Log("第二次生产出来");

@@ -103,10 +103,10 @@ public class GameManager : MonoBehaviour {
     void SpawnPlayer(int carIndex)
     {
         // carIndex must be a valid index into PlayerVehicles.Instance.vehicles.
-        GameObject cc = (GameObject)Instantiate(PlayerVehicles.Instance.vehicles[carIndex].vehicle.gameObject,spawnPoint.position,spawnPoint.rotation);
-        cc.SendMessage("EnableController", SendMessageOptions.DontRequireReceiver);
-        vehicleCamera.SetPlayerCar(cc.gameObject);
-        player = cc.GetComponent<Player>();
+        GameObject car = Instantiate(PlayerVehicles.Instance.vehicles[carIndex].vehicle,spawnPoint.position,spawnPoint.rotation);
+        car.SendMessage("EnableController", SendMessageOptions.DontRequireReceiver);
+        vehicleCamera.SetPlayerCar(car);
+        player = car.GetComponent<Player>();
         // index holds the vehicle's health and sets the health bar maximum.
         player.index = PlayerVehicles.Instance.vehicles[carIndex].health;
         GamePlayUIController.singleton.HealthSlider.maxValue = player.index;

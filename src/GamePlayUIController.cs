@@ -114,9 +114,9 @@ public class GamePlayUIController : MonoBehaviour
     /// </summary>
     void Update()
     {
-        HealthSlider.value = (float)GameManager.singleton.newCurrentHealth;
+        HealthSlider.value = GameManager.singleton.newCurrentHealth;
 
-        coinText.text = PlayerPrefs.GetInt("Coins").ToString(); ;
+        coinText.text = PlayerPrefs.GetInt("Coins").ToString();
 
     }
 
@@ -229,13 +229,13 @@ public class GamePlayUIController : MonoBehaviour
         gameHudPanel.gameObject.SetActive(false);
         gameOverPanel.gameObject.SetActive(true);
 
-        var com = gameOverPanel.GetComponentsInChildren<Transform>();
-        foreach (var child in com)
+        var children = gameOverPanel.GetComponentsInChildren<Transform>();
+        foreach (var child in children)
         {
             if (child.name == "NextButton")
             {
                 go = child.gameObject;
-                SceneChangeManager.Instance.FadeShowButton(go.gameObject, 0.5f);
+                SceneChangeManager.Instance.FadeShowButton(go, 0.5f);
             }
 
 

@@ -80,7 +80,7 @@ public class PlayerSelectMenu : MonoBehaviour
 		{
 			if (_Instance == null)
 			{
-				_Instance = FindObjectOfType(typeof(PlayerSelectMenu)) as PlayerSelectMenu;
+				_Instance = FindObjectOfType<PlayerSelectMenu>();
 			}
 			return _Instance;
 		}
@@ -91,7 +91,7 @@ public class PlayerSelectMenu : MonoBehaviour
 	{
 		get
 		{
-			return PlayerPrefs.GetInt("Coins"); ;
+			return PlayerPrefs.GetInt("Coins");
 		}
 	}
 
@@ -122,7 +122,7 @@ public class PlayerSelectMenu : MonoBehaviour
 		for (int i = 0; i < PlayerVehicles.Instance.vehicles.Length; i++)
 		{
 			// 实例化汽车
-			GameObject go = Instantiate(PlayerVehicles.Instance.vehicles[i].vehicle.gameObject, spawnTransform.position, spawnTransform.rotation);
+			GameObject go = Instantiate(PlayerVehicles.Instance.vehicles[i].vehicle, spawnTransform.position, spawnTransform.rotation);
 			// 禁用控制器（拥有禁用控制器的脚本调用才有）
 			go.SendMessage("DisableController", SendMessageOptions.DontRequireReceiver);
 			// Activating and then deactivating lets each copy run its enable-time setup before it
@@ -175,7 +175,7 @@ public class PlayerSelectMenu : MonoBehaviour
 			{
 				timer += Time.deltaTime;
 				ADD_Watch += Time.deltaTime;
-				WatchSlider.value = (float)ADD_Watch / (float)ADD_MaxWatch;
+				WatchSlider.value = ADD_Watch / ADD_MaxWatch;
 			}
 			if (timer >= 1)
 			{
@@ -246,7 +246,7 @@ public class PlayerSelectMenu : MonoBehaviour
 		WatchPanl.SetActive(false);
 		buyThisVehicle.SetActive(false);
 		selectPanl.SetActive(true);
-		vehiclename.text = PlayerVehicles.Instance.vehicles[vehicleIndex].name.ToString();
+		vehiclename.text = PlayerVehicles.Instance.vehicles[vehicleIndex].name;
 		ImageName.sprite = PlayerVehicles.Instance.vehicles[vehicleIndex].Imagename;
 
 		// Owned (bought) or unlocked by default takes priority over the watch-to-unlock and price
@@ -340,7 +340,7 @@ public class PlayerSelectMenu : MonoBehaviour
 		Debug.Log("当前查看的汽车为------------"+ vehiclename.text);
 		if (UnityCallSDK.Instance)
 		{
-			UnityCallSDK.Instance.getGameProgress(IDType.select_car_number, vehiclename.text.ToString(), "1");
+			UnityCallSDK.Instance.getGameProgress(IDType.select_car_number, vehiclename.text, "1");
 		}
 		Debug.LogFormat("浏览  {0}  汽车，次数+1", vehiclename.text);
 
@@ -356,7 +356,7 @@ public class PlayerSelectMenu : MonoBehaviour
 				// 浏览商店的人数+1
 				if (UnityCallSDK.Instance)
 				{
-					UnityCallSDK.Instance.getGameProgress(IDType.select_car_people, vehiclename.text.ToString(), "1");
+					UnityCallSDK.Instance.getGameProgress(IDType.select_car_people, vehiclename.text, "1");
 				}
 
 				// 记录玩家的浏览商店人数
@@ -454,7 +454,7 @@ public class PlayerSelectMenu : MonoBehaviour
 
 			if (UnityCallSDK.Instance)
 			{
-				UnityCallSDK.Instance.getGameProgress(IDType.buy_car_people, vehiclename.text.ToString(), "1");
+				UnityCallSDK.Instance.getGameProgress(IDType.buy_car_people, vehiclename.text, "1");
 			}
 			Debug.LogFormat("玩家购买 {0} 汽车，人数+1", vehiclename.text);
 

@@ -79,7 +79,7 @@ public class SceneChangeManager : MonoBehaviour
 
     public void ShowAD()
     {
-        string[] des = UnityCallSDK.U3dCallSDKReturnString("105", new string[] { "105" }).Split(','); ;
+        string[] des = UnityCallSDK.U3dCallSDKReturnString("105", new string[] { "105" }).Split(',');
         // Each slot call first asks the SDK for status; the show call is made only when the first
         // comma field is "1" or "3".
         if (des[0] == "1" || des[0] == "3")

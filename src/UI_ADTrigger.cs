@@ -12,9 +12,9 @@ public class UI_ADTrigger : MonoBehaviour
 		{
 			// The callback is set before FadeShowAD is called, so the coin video plays once the
 			// fade runs.
-			SceneChangeManager.Instance.fadeDelegate = new SceneChangeManager.FadeDelegate(()=> {
+			SceneChangeManager.Instance.fadeDelegate = () => {
 				SceneChangeManager.Instance.Video_Coins();
-			});
+			};
 			SceneChangeManager.Instance.FadeShowAD(0f);
 			Debug.Log("HHHHH");
 		});

@@ -41,8 +41,8 @@ public class About : MonoBehaviour
     public void Load(string path, string companyName)
     {
         string lastPath = path + companyName;
-        StartCoroutine(GetPhotos(lastPath, "yhxy"));
-        StartCoroutine(GetPhotos(lastPath, "yszc"));
+        StartCoroutine(GetText(lastPath, "yhxy"));
+        StartCoroutine(GetText(lastPath, "yszc"));
     }
 
 
@@ -54,16 +54,16 @@ public class About : MonoBehaviour
     {
         
         yield return new WaitForEndOfFrame();
-        var xyRect = ys.GetComponent<RectTransform>();
-        _ysRect.sizeDelta = new Vector2(_ysRect.sizeDelta.x, xyRect.sizeDelta.y + 20);
+        var ysTextRect = ys.GetComponent<RectTransform>();
+        _ysRect.sizeDelta = new Vector2(_ysRect.sizeDelta.x, ysTextRect.sizeDelta.y + 20);
 
-        var zcRect = yh.GetComponent<RectTransform>();
-        _yhRect.sizeDelta = new Vector2(_yhRect.sizeDelta.x, zcRect.sizeDelta.y + 20);
+        var yhTextRect = yh.GetComponent<RectTransform>();
+        _yhRect.sizeDelta = new Vector2(_yhRect.sizeDelta.x, yhTextRect.sizeDelta.y + 20);
     }
     /// <summary>
     /// Each download independently fills its own text by fileName and then resizes both panels.
     /// </summary>
-    public IEnumerator GetPhotos(string path, string fileName)
+    public IEnumerator GetText(string path, string fileName)
     {
         string info = path + "/" + fileName + ".txt";
         Debug.Log("info==" + info);

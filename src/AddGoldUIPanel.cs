@@ -159,12 +159,12 @@ public class AddGoldUIPanel : MonoBehaviour
     /// <summary>
     /// true grants the triple reward of 15000, false the base reward of 5000.
     /// </summary>
-    public void GetGoldPanel(bool bo)
+    public void GetGoldPanel(bool triple)
     {
-        Debug.Log(bo);
-        if (bo)
+        Debug.Log(triple);
+        if (triple)
         {
-            Add10k();
+            Add15k();
         }
         else
         {
@@ -178,7 +178,7 @@ public class AddGoldUIPanel : MonoBehaviour
         gameObject.SetActive(false);
         Debug.Log("获得5k");
     }
-    private void Add10k() {
+    private void Add15k() {
         GamePlayUIController.singleton.GetGoldPanel.gameObject.SetActive(true);
         GamePlayUIController.singleton.GetGoldPanelImage.sprite = sprite[1];
         GameManager.singleton.AddCoin(15000);

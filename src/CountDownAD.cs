@@ -8,7 +8,7 @@ public class CountDownAD : MonoBehaviour
 {
     Image image;
     public Sprite[] ImageSprite;
-    private int Indax;
+    private int index;
     Animator anim;
 
     void Start()
@@ -22,34 +22,34 @@ public class CountDownAD : MonoBehaviour
     }
 
     /// <summary>
-    /// Called repeatedly, for example from animation events. With 4 sprites Indax goes 2, 1, 0, -1;
+    /// Called repeatedly, for example from animation events. With 4 sprites index goes 2, 1, 0, -1;
     /// on the call after that it drops to -3 and the grandparent is hidden.
     /// </summary>
     public  void set5Image()
     {
-       if(Indax < 0)
+       if(index < 0)
         {
-            Indax--;
+            index--;
             transform.parent.parent.gameObject.SetActive(false);
         }
 
-        if(Indax>=0)
+        if(index>=0)
         {
-            image.sprite = ImageSprite[Indax];
+            image.sprite = ImageSprite[index];
         }
        
-        Indax--;
+        index--;
       
-          Debug.Log(Indax);
+          Debug.Log(index);
     }
 
     public void Init()
     {
        anim = GetComponent<Animator>();
         image = GetComponent<Image>();
-         // Starts on the last sprite, and Indax points at the one before it.
-         Indax = ImageSprite.Length-2;
-        image.sprite = ImageSprite[Indax+1];
+         // Starts on the last sprite, and index points at the one before it.
+         index = ImageSprite.Length-2;
+        image.sprite = ImageSprite[index+1];
         anim.SetBool("IsPlayer", true);
         anim.Play(1, 0, 0);
     }
@@ -59,7 +59,7 @@ public class CountDownAD : MonoBehaviour
         Time.timeScale = 1;
         // Only a countdown that has run past zero grants the reward; an early disable just resumes
         // time.
-        if(Indax < -1)
+        if(index < -1)
         {
             AddGoldUIPanel.singleton.GetGoldPanel(false);
         }

@@ -67,17 +67,17 @@ public class LevelController : MonoBehaviour
         }
 
         //当前关卡被完成
-        var temp = PlayerPrefs.GetString(GameSettings.LEVEL_PASS);
+        var passedLevels = PlayerPrefs.GetString(GameSettings.LEVEL_PASS);
         // LEVEL_PASS stores zero-based indexes, so level 2 is stored as 1; the SDK report is sent
         // only the first time that index appears.
-        if (!Tool.HaveIndex(temp, levelCompleted - 1))
+        if (!Tool.HaveIndex(passedLevels, levelCompleted - 1))
         {
             //Bug-9007 提交登录框，BI统计数据没有增加
             if (UnityCallSDK.Instance)
             {
                 UnityCallSDK.Instance.getGameProgress(IDType.level_pass, levelCompleted.ToString(), "1");//未通过关卡记录
             }
-            PlayerPrefs.SetString(GameSettings.LEVEL_PASS, Tool.JointStr(temp, levelCompleted - 1));
+            PlayerPrefs.SetString(GameSettings.LEVEL_PASS, Tool.JointStr(passedLevels, levelCompleted - 1));
             Debug.LogFormat("所有玩家通过  {0}  关卡人数+1", levelCompleted);
             Debug.Log(PlayerPrefs.GetString(GameSettings.LEVEL_PASS));
         }

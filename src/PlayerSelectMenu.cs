@@ -349,9 +349,9 @@ public class PlayerSelectMenu : MonoBehaviour
 		if (PlayerPrefs.HasKey(GameSettings.SELECT_CAR_PEOPLE))
 		{
 			// 得到所有的 已经浏览的汽车人数
-			string L = PlayerPrefs.GetString(GameSettings.SELECT_CAR_PEOPLE);
+			string viewedCars = PlayerPrefs.GetString(GameSettings.SELECT_CAR_PEOPLE);
 			// 判断当前汽车有没有修改索引，如果没有则修改
-			if (!Tool.HaveIndex(L, vehicleIndex))
+			if (!Tool.HaveIndex(viewedCars, vehicleIndex))
 			{
 				// 浏览商店的人数+1
 				if (UnityCallSDK.Instance)
@@ -360,7 +360,7 @@ public class PlayerSelectMenu : MonoBehaviour
 				}
 
 				// 记录玩家的浏览商店人数
-				PlayerPrefs.SetString(GameSettings.SELECT_CAR_PEOPLE, Tool.JointStr(L, vehicleIndex));
+				PlayerPrefs.SetString(GameSettings.SELECT_CAR_PEOPLE, Tool.JointStr(viewedCars, vehicleIndex));
 				Debug.LogFormat("玩家浏览 {0} 汽车，人数+1", vehiclename.text);
 				Debug.Log("玩家一共看了 " + PlayerPrefs.GetString(GameSettings.SELECT_CAR_PEOPLE));
 			}

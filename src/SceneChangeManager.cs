@@ -356,7 +356,7 @@ public class SceneChangeManager : MonoBehaviour
         }
     }
 
-    public void AD_Resurrection(RectTransform GmaeOverADPanel)
+    public void AD_Resurrection(RectTransform gameOverADPanel)
     {
         string[] des = UnityCallSDK.U3dCallSDKReturnString("51", new string[] { "51" }).Split(',');
 
@@ -366,7 +366,7 @@ public class SceneChangeManager : MonoBehaviour
             UnityCallSDK.Instance.EventID = "1";
             // Relies on a fixed child path in the panel; changing the hierarchy breaks this
             // lookup.
-            GmaeOverADPanel.GetChild(0).GetChild(1).GetComponent<ADcountDown>().Close();
+            gameOverADPanel.GetChild(0).GetChild(1).GetComponent<ADcountDown>().Close();
             UnityCallSDK.U3dCallSDK("51", new string[] { "复活" });
         }
         else

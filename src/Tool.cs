@@ -27,14 +27,12 @@ public class Tool
     {
         if (str.Length > 0)
         {
-            bool result;
-            string[] tempdata = str.Split(',');
-            foreach (string tempdata1 in tempdata)
+            string[] entries = str.Split(',');
+            foreach (string entry in entries)
             {
-                result = int.Parse(tempdata1) == Index;
-                if (result)
+                if (int.Parse(entry) == Index)
                 {
-                    return result;
+                    return true;
                 }
             }
         }

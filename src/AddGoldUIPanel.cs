@@ -90,7 +90,7 @@ public class AddGoldUIPanel : MonoBehaviour
         }
         else
         {
-            transform.gameObject.SetActive(false);
+            gameObject.SetActive(false);
             Time.timeScale = 1;
         }
     }
@@ -121,7 +121,7 @@ public class AddGoldUIPanel : MonoBehaviour
         }
         else
         {
-            transform.gameObject.SetActive(false);
+            gameObject.SetActive(false);
             Time.timeScale = 1;
         }
     }

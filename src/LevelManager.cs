@@ -73,12 +73,12 @@ public class LevelManager : MonoBehaviour
             if (i <= LevelCompleted)
             {
                 levelButtons[i].interactable = true;
-                levelLocks[i].gameObject.SetActive(false);
+                levelLocks[i].SetActive(false);
             }
             else
             {
                 levelButtons[i].interactable = false;
-                levelLocks[i].gameObject.SetActive(true);
+                levelLocks[i].SetActive(true);
 
             }
         }

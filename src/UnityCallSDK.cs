@@ -14,7 +14,7 @@ public class UnityCallSDK : MonoBehaviour
 {
     public static UnityCallSDK Instance = null;
     public static bool FinishInitialize=false;
-    string[] ReturArray=new string[]{};
+    string[] ReturnArray=new string[]{};
     string ReturnStr;
     [HideInInspector]
     public string ChannelID=string.Empty;
@@ -693,13 +693,13 @@ public class UnityCallSDK : MonoBehaviour
                             // available id wins. The reply needs at least four fields: for example
                             // "1,30,x,60" gives BannerTime30 = 30 and BannerTime60 = 60.
                             ReturnStr = U3dCallSDKReturnString("104", new string[] { "104" });
-                             ReturArray=ReturnStr.Split(new char[]{','});
-                            if(ReturArray[0]=="1"||ReturArray[0]=="3")
+                             ReturnArray=ReturnStr.Split(new char[]{','});
+                            if(ReturnArray[0]=="1"||ReturnArray[0]=="3")
                             {                                                          
                                     BannerId="104";
-                                    if (float.Parse(ReturArray[1])>0)
+                                    if (float.Parse(ReturnArray[1])>0)
                                     {
-                                        BannerTime30 = float.Parse(ReturArray[1]);
+                                        BannerTime30 = float.Parse(ReturnArray[1]);
                                     }
                                     else
                                     {
@@ -707,77 +707,77 @@ public class UnityCallSDK : MonoBehaviour
                                         // and BannerTime30 keeps its earlier value.
                                         IsEnabledBanner30=false;
                                     }
-                                    BannerTime60=float.Parse(ReturArray[3]);
+                                    BannerTime60=float.Parse(ReturnArray[3]);
                                   Debug.Log("bannerTime30   "+BannerTime30+"  IsEnabledBanner30 "+IsEnabledBanner30+" bannerTime60  "+BannerTime60);
                             }
-                            Array.Clear(ReturArray, 0, ReturArray.Length);
+                            Array.Clear(ReturnArray, 0, ReturnArray.Length);
                             
                             //126
                             
                             ReturnStr = U3dCallSDKReturnString("126", new string[] { "126" });
-                             ReturArray=ReturnStr.Split(new char[]{','});
-                            if(ReturArray[0]=="1"||ReturArray[0]=="3")
+                             ReturnArray=ReturnStr.Split(new char[]{','});
+                            if(ReturnArray[0]=="1"||ReturnArray[0]=="3")
                             {                                                          
                                     BannerId="126";
-                                    if (float.Parse(ReturArray[1])>0)
+                                    if (float.Parse(ReturnArray[1])>0)
                                     {
-                                        BannerTime30 = float.Parse(ReturArray[1]);
+                                        BannerTime30 = float.Parse(ReturnArray[1]);
                                     }
                                     else
                                     {
                                         IsEnabledBanner30=false;
                                     }
-                                    BannerTime60=float.Parse(ReturArray[3]);
+                                    BannerTime60=float.Parse(ReturnArray[3]);
                             }
-                            Array.Clear(ReturArray, 0, ReturArray.Length);
+                            Array.Clear(ReturnArray, 0, ReturnArray.Length);
                          
                             //128
                            
                             ReturnStr = U3dCallSDKReturnString("128", new string[] { "128" });
-                             ReturArray=ReturnStr.Split(new char[]{','});
-                            if(ReturArray[0]=="1"||ReturArray[0]=="3")
+                             ReturnArray=ReturnStr.Split(new char[]{','});
+                            if(ReturnArray[0]=="1"||ReturnArray[0]=="3")
                             {                                                          
                                     BannerId="128";
-                                    if (float.Parse(ReturArray[1])>0)
+                                    if (float.Parse(ReturnArray[1])>0)
                                     {
-                                        BannerTime30 = float.Parse(ReturArray[1]);
+                                        BannerTime30 = float.Parse(ReturnArray[1]);
                                     }
                                     else
                                     {
                                         IsEnabledBanner30=false;
                                     }
-                                    BannerTime60=float.Parse(ReturArray[3]);
+                                    BannerTime60=float.Parse(ReturnArray[3]);
                             }
-                            Array.Clear(ReturArray, 0, ReturArray.Length);
+                            Array.Clear(ReturnArray, 0, ReturnArray.Length);
                             
                             //129
                             
                             ReturnStr = U3dCallSDKReturnString("129", new string[] { "129" });
-                             ReturArray=ReturnStr.Split(new char[]{','});
-                            if(ReturArray[0]=="1"||ReturArray[0]=="3")
+                             ReturnArray=ReturnStr.Split(new char[]{','});
+                            if(ReturnArray[0]=="1"||ReturnArray[0]=="3")
                             {                                                          
                                     BannerId="129";
-                                    if (float.Parse(ReturArray[1])>0)
+                                    if (float.Parse(ReturnArray[1])>0)
                                     {
-                                        BannerTime30 = float.Parse(ReturArray[1]);
+                                        BannerTime30 = float.Parse(ReturnArray[1]);
                                     }
                                     else
                                     {
                                         IsEnabledBanner30=false;
                                     }
-                                    BannerTime60=float.Parse(ReturArray[3]);
+                                    BannerTime60=float.Parse(ReturnArray[3]);
 
                             }
-                            Array.Clear(ReturArray,0,ReturArray.Length);
+                            Array.Clear(ReturnArray,0,ReturnArray.Length);
                             ReturnStr=U3dCallSDKReturnString("106",new string[]{"106"});
-                            ReturArray=ReturnStr.Split(new char[]{','});
-                            if(ReturArray[0]=="1"||ReturArray[0]=="3")
+                            ReturnArray=ReturnStr.Split(new char[]{','});
+                            if(ReturnArray[0]=="1"||ReturnArray[0]=="3")
                             {
                                 IsEnabled50Time=true;
                                 // Field 1 is the interstitial interval in seconds, and "0" means
                                 // the 50-second default. For example, "1,45" gives 45 and "1,0"
                                 // gives 50.
-                                Time50 = ReturArray[1] == "0" ? 50 : int.Parse(ReturArray[1]);
+                                Time50 = ReturnArray[1] == "0" ? 50 : int.Parse(ReturnArray[1]);
                             }
                             else
                             {
